@@ -53,11 +53,11 @@ namespace App_ezConfigS160.Composants
             econf.OnValueChange += new EventHandler(ec_OnValueChange);
             _dc.addEntryConf(econf);
 
-            econf = new EntryConf(new EntryDesc(ezDicoPeriph.e_RoueSTM, 1, 42, 10, EntryType.e_UInt16, 5));
+            econf = new EntryConf(new EntryDesc(ezDicoPeriph.e_RoueSTM, 1, 42, 10, EntryType.e_Int16, 5));
             econf.OnValueChange += new EventHandler(ec_OnValueChange);
             _dc.addEntryConf(econf);
 
-            econf = new EntryConf(new EntryDesc(ezDicoPeriph.e_RoueSTM, 1, 43, 10, EntryType.e_UInt16, 5));
+            econf = new EntryConf(new EntryDesc(ezDicoPeriph.e_RoueSTM, 1, 43, 10, EntryType.e_Int16, 5));
             econf.OnValueChange += new EventHandler(ec_OnValueChange);
             _dc.addEntryConf(econf);
         }

@@ -236,8 +236,8 @@ namespace braroRia.ezComm
         }
 
         /// <summary>
-        /// With ackNeeded false the request comes from BuildSetLostRequest, yet the loop still
-        /// waits for DecodeAck, so it succeeds only if that request also returns a valid ack.
+        /// With ackNeeded false the request comes from BuildSetLostRequest: it is sent once and
+        /// reported sent, since no ack comes back.
         /// </summary>
         public bool setEntryConfig(EntryConf ec, SerialPort sp, bool ackNeeded)
         {
@@ -249,6 +249,8 @@ namespace braroRia.ezComm
             else
             {
                 request = ezRequestBuilder.BuildSetLostRequest(ec.eDesc._idxPeriph, (short)ec.eDesc._idx, ec.eDesc._ssIdx, ec.eDesc._length, ec.getValueByteTab(), useSession);
+                ezRequestBuilder.manageSetRequest(sp, request);
+                return true;
             }
 
             //boucle d'essais configurés

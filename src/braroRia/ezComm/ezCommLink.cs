@@ -33,20 +33,24 @@ namespace braroRia.ezComm
         }
 
         /// <summary>
-        /// The port is opened before the semaphore is taken, and the result of WaitOne is ignored,
-        /// so a request goes ahead even when the wait times out after maxWait ms.
+        /// Takes the semaphore, then opens the port; false when the wait times out after maxWait
+        /// ms, and the port is then neither reserved nor opened.
         /// </summary>
-        public void ReservePort(int maxWait = maxPortWait)
+        public bool ReservePort(int maxWait = maxPortWait)
         {
             if (ssp != null)
             {
+                if (!commSema.WaitOne(maxWait))
+                {
+                    return false;
+                }
+
                 if (!ssp.IsOpen)
                 {
                     ssp.Open();
                 }
-
-                commSema.WaitOne(maxWait);
             }
+            return true;
         }
 
         /// <summary>
@@ -71,7 +75,10 @@ namespace braroRia.ezComm
         /// </summary>
         public ezRequestTrame IsolatedRequest(ezRequestTrame request)
         {
-            ReservePort(maxPortWait);
+            if (!ReservePort(maxPortWait))
+            {
+                return null;
+            }
             ezRequestTrame response = Request(request);
             ReleasePort();
 
