@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using braroRia.ezComm;
 using Xunit;
 
@@ -58,5 +60,20 @@ public sealed class Device : IDisposable
     {
         Process.Start("kill", process.Id.ToString()).WaitForExit();
         process.WaitForExit(3000);
+        Directory.Delete(Path.GetDirectoryName(Port), true);
+    }
+}
+
+// The panels' own controls, found by name as the designer names them
+public static class Ui
+{
+    public static T Find<T>(Control parent, string name) where T : Control
+    {
+        return (T)parent.Controls.Find(name, true)[0];
+    }
+
+    public static void Raise(Control control, string method, EventArgs e)
+    {
+        typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
     }
 }

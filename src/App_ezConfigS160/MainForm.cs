@@ -188,24 +188,24 @@ namespace App_ezConfigS160
             // 
             // tb_Text
             // 
-            this.tb_Text.Location = new System.Drawing.Point(615, 45);
+            this.tb_Text.Location = new System.Drawing.Point(670, 45);
             this.tb_Text.Multiline = true;
             this.tb_Text.Name = "tb_Text";
             this.tb_Text.ReadOnly = true;
             this.tb_Text.ScrollBars = ScrollBars.Vertical;
             this.tb_Text.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 8.25F);
-            this.tb_Text.Size = new System.Drawing.Size(430, 427);
+            this.tb_Text.Size = new System.Drawing.Size(440, 427);
             // 
             // lbl_Status
             // 
             this.lbl_Status.Location = new System.Drawing.Point(9, 482);
             this.lbl_Status.Name = "lbl_Status";
-            this.lbl_Status.Size = new System.Drawing.Size(1036, 20);
+            this.lbl_Status.Size = new System.Drawing.Size(1100, 20);
             this.lbl_Status.Text = "Choose the port, then Read";
             // 
             // MainForm
             // 
-            this.ClientSize = new System.Drawing.Size(1055, 510);
+            this.ClientSize = new System.Drawing.Size(1120, 510);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.cb_Port);
             this.Controls.Add(this.bt_Read);
