@@ -16,7 +16,7 @@ namespace braroRia.ezComm
         public byte[] toBytes()
         {
             byte[] frame = new byte[data.Length + 4];
-            frame[0] = 0xA5;
+            frame[0] = ezRequestBuilder.startByte;
             frame[1] = (byte)data.Length;
             frame[2] = cmd;
             data.CopyTo(frame, 3);
