@@ -191,6 +191,17 @@ public class BoxTests
             Assert.True(ezRequestBuilder.DecodeAck(requests[0], tasks[0].Result, false));
             Assert.Equal(0x3C, tasks[1].Result.data[4]);
             Assert.False(link.ssp.IsOpen);
+
+            // a wait that times out neither reserves the port nor spoils the later release
+            Assert.True(link.ReservePort());
+            Assert.False(Task.Run(() => link.ReservePort(10)).Result);
+            link.ReleasePort();
+            Assert.NotNull(link.IsolatedRequest(requests[1]));
+
+            // a port that fails to open gives the semaphore back
+            link.ssp = ezBox.SafeInitPort(d.Port + "-gone");
+            Assert.ThrowsAny<System.IO.IOException>(() => link.ReservePort());
+            Assert.ThrowsAny<System.IO.IOException>(() => link.ReservePort());
         }
     }
 }

@@ -63,6 +63,11 @@ public class PanelTests
         Assert.True(Ui.Find<RadioButton>(p, "rb_LedBattExt").Checked);
         Assert.Equal("30", Ui.Find<TextBox>(p, "tb_SocLoBatt").Text);
         Assert.Contains("On/Off Button type      : Impulse button", p.ToText());
+
+        // a loaded low threshold is checked against the loaded middle one (65), not the shown 30
+        Ui.Find<TextBox>(p, "tb_SocMiBatt").Text = "30";
+        Entry(dc, 12).setValueString("25");
+        Assert.Equal("25", Ui.Find<TextBox>(p, "tb_SocLoBatt").Text);
     }
 
     [Fact]

@@ -16,7 +16,7 @@ namespace App_ezConfigS160.Composants
         /// <summary>
         /// Reading this writes the current controls into _dc and returns it.
         /// </summary>
-        public DicoConf ControlDicoConf { get { return ToDicoConf(); } protected set { RefreshControl(null); } }
+        public DicoConf ControlDicoConf { get { return ToDicoConf(); } protected set { RefreshControl(value); } }
         public DicoConf _dc;
 
         public ActioConfig_Comp()

@@ -49,7 +49,7 @@ namespace App_ezConfigS160.Composants {
 				return ToDicoConf();
 			}
 			protected set {
-				RefreshControl();
+				RefreshControl(value);
 			}
 		}
 		
@@ -133,8 +133,9 @@ namespace App_ezConfigS160.Composants {
 			else
 				rb_LedBattExt.Checked = true;
 
-			tb_SocLoBatt.Text = ExtSocLoBat.ToString();
+			// Middle first, so the low one is checked against the loaded middle, not the old one.
 			tb_SocMiBatt.Text = ExtSocMiBat.ToString();
+			tb_SocLoBatt.Text = ExtSocLoBat.ToString();
 			
 		}
 
@@ -271,8 +272,9 @@ namespace App_ezConfigS160.Composants {
 			if( double.TryParse(tb_SocLoBatt.Text, out soclo) == false)
 				return;
 			
+			// So does a middle one below its range, as while it is retyped digit by digit.
 			double socmi;
-			if( double.TryParse(tb_SocMiBatt.Text, out socmi) == false)
+			if( double.TryParse(tb_SocMiBatt.Text, out socmi) == false || socmi < SocMi_MinValue)
 				return;
 
 			

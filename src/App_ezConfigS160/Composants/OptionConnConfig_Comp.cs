@@ -23,7 +23,7 @@ namespace App_ezConfigS160.Composants {
 				return ToDicoConf();
 			}
 			protected set {
-				RefreshControl();
+				RefreshControl(value);
 			}
 		}
 		

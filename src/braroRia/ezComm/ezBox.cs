@@ -456,16 +456,20 @@ namespace braroRia.ezComm
         /// </summary>
         public static int SearchUsbBoxPort(out List<string> portNameList)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from WIN32_SerialPort");
-            portNameList = new List<string>();
-            string devName;
-            foreach (ManagementObject queryObj in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from WIN32_SerialPort"))
+            using (ManagementObjectCollection queryObjs = searcher.Get())
             {
-                devName = (string)queryObj.GetPropertyValue("Description");
-
-                if (devName == "STMicroelectronics Virtual COM Port")
+                portNameList = new List<string>();
+                string devName;
+                foreach (ManagementObject queryObj in queryObjs)
                 {
-                    portNameList.Add((string)queryObj.GetPropertyValue("DeviceID"));
+                    devName = (string)queryObj.GetPropertyValue("Description");
+
+                    if (devName == "STMicroelectronics Virtual COM Port")
+                    {
+                        portNameList.Add((string)queryObj.GetPropertyValue("DeviceID"));
+                    }
+                    queryObj.Dispose();
                 }
             }
 

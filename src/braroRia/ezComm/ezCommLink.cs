@@ -34,7 +34,8 @@ namespace braroRia.ezComm
 
         /// <summary>
         /// Takes the semaphore, then opens the port; false when the wait times out after maxWait
-        /// ms, and the port is then neither reserved nor opened.
+        /// ms, and the port is then neither reserved nor opened. If Open throws, the semaphore is
+        /// given back before the exception goes on.
         /// </summary>
         public bool ReservePort(int maxWait = maxPortWait)
         {
@@ -47,7 +48,15 @@ namespace braroRia.ezComm
 
                 if (!ssp.IsOpen)
                 {
-                    ssp.Open();
+                    try
+                    {
+                        ssp.Open();
+                    }
+                    catch
+                    {
+                        commSema.Release();
+                        throw;
+                    }
                 }
             }
             return true;
@@ -97,16 +106,20 @@ namespace braroRia.ezComm
 
         public static int SearchUsbBoxPort(out List<string> portNameList)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from WIN32_SerialPort");
-            portNameList = new List<string>();
-            string devName;
-            foreach (ManagementObject queryObj in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from WIN32_SerialPort"))
+            using (ManagementObjectCollection queryObjs = searcher.Get())
             {
-                devName = (string)queryObj.GetPropertyValue("Description");
-
-                if (devName == "STMicroelectronics Virtual COM Port")
+                portNameList = new List<string>();
+                string devName;
+                foreach (ManagementObject queryObj in queryObjs)
                 {
-                    portNameList.Add((string)queryObj.GetPropertyValue("DeviceID"));
+                    devName = (string)queryObj.GetPropertyValue("Description");
+
+                    if (devName == "STMicroelectronics Virtual COM Port")
+                    {
+                        portNameList.Add((string)queryObj.GetPropertyValue("DeviceID"));
+                    }
+                    queryObj.Dispose();
                 }
             }
 

@@ -99,52 +99,58 @@ namespace braroRia.ezDico
             if (File.Exists(fileName))
             {
                 StreamReader fi = new StreamReader(fileName);
-                string s = fi.ReadLine();
-
-                while (s != null)
+                try
                 {
-                    s = s.Replace("{", "");
-                    s = s.Replace("}", "");
-                    // Removing all spaces also strips spaces inside the name field.
-                    s = s.Replace(" ", "");
-                    s = s.Replace("\"", "");
+                    string s = fi.ReadLine();
 
-                    string[] line = s.Split(',');
-                    EntryDesc ed = new EntryDesc();
-
-                    ed._idxPeriph = (ezDicoPeriph)Enum.Parse(typeof(ezDicoPeriph), line[0]);
-                    // The u suffix is stripped so that 5u parses as 5.
-                    ed._idx = ushort.Parse(line[1].Replace("u", ""));
-                    ed._ssIdx = byte.Parse(line[2].Replace("u", ""));
-                    ed._length = byte.Parse(line[4].Replace("u", ""));
-
-                    // e_string entries are stored as t_s16 with a table size of 2, and e_byteTab
-                    // as t_hexChar with table size equal to the length; other e_ names map to
-                    // their t_ counterparts.
-                    if (line[3] == "e_string")
+                    while (s != null)
                     {
-                        ed._type = EntryType.t_s16;
-                        ed._tabSize = 2;
-                    }
-                    else if (line[3] == "e_byteTab")
-                    {
-                        ed._type = EntryType.t_hexChar;
-                        ed._tabSize = ed._length;
-                    }
-                    else
-                    {
-                        ed._type = (EntryType)Enum.Parse(typeof(EntryType), line[3].Replace("e_", "t_"));
-                        ed._tabSize = 1;
-                    }
-                    ed._name = line[8];
-                    ed._unit = string.Empty;
+                        s = s.Replace("{", "");
+                        s = s.Replace("}", "");
+                        // Removing all spaces also strips spaces inside the name field.
+                        s = s.Replace(" ", "");
+                        s = s.Replace("\"", "");
 
-                    ed.Desc = string.Empty;
-                    entries.Add(ed);
+                        string[] line = s.Split(',');
+                        EntryDesc ed = new EntryDesc();
 
-                    s = fi.ReadLine();
+                        ed._idxPeriph = (ezDicoPeriph)Enum.Parse(typeof(ezDicoPeriph), line[0]);
+                        // The u suffix is stripped so that 5u parses as 5.
+                        ed._idx = ushort.Parse(line[1].Replace("u", ""));
+                        ed._ssIdx = byte.Parse(line[2].Replace("u", ""));
+                        ed._length = byte.Parse(line[4].Replace("u", ""));
+
+                        // e_string entries are stored as t_s16 with a table size of 2, and e_byteTab
+                        // as t_hexChar with table size equal to the length; other e_ names map to
+                        // their t_ counterparts.
+                        if (line[3] == "e_string")
+                        {
+                            ed._type = EntryType.t_s16;
+                            ed._tabSize = 2;
+                        }
+                        else if (line[3] == "e_byteTab")
+                        {
+                            ed._type = EntryType.t_hexChar;
+                            ed._tabSize = ed._length;
+                        }
+                        else
+                        {
+                            ed._type = (EntryType)Enum.Parse(typeof(EntryType), line[3].Replace("e_", "t_"));
+                            ed._tabSize = 1;
+                        }
+                        ed._name = line[8];
+                        ed._unit = string.Empty;
+
+                        ed.Desc = string.Empty;
+                        entries.Add(ed);
+
+                        s = fi.ReadLine();
+                    }
                 }
-                fi.Close();
+                finally
+                {
+                    fi.Close();
+                }
             }
         }
 
