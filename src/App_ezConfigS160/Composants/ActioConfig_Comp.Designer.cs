@@ -57,7 +57,7 @@ namespace App_ezConfigS160.Composants
             this.cb_HandleRef.Name = "cb_HandleRef";
             this.cb_HandleRef.Size = new System.Drawing.Size(168, 21);
             this.cb_HandleRef.TabIndex = 3;
-            this.cb_HandleRef.SelectedIndexChanged += new System.EventHandler(this.cb_HandleRef_SelectedIndexChanged_1);
+            this.cb_HandleRef.SelectedIndexChanged += new System.EventHandler(this.cb_HandleRef_SelectedIndexChanged);
             this.cb_HandleRef.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.cb_HandleRef_KeyPress);
             // 
             // label1
@@ -78,7 +78,7 @@ namespace App_ezConfigS160.Composants
             this.cb_Reverse.TabIndex = 5;
             this.cb_Reverse.Text = "Reverse";
             this.cb_Reverse.UseVisualStyleBackColor = true;
-            this.cb_Reverse.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.cb_Reverse.CheckedChanged += new System.EventHandler(this.cb_Reverse_CheckedChanged);
             // 
             // cb_OORMin
             // 

@@ -82,8 +82,8 @@ namespace App_ezConfigS160.Composants
             // This reverses the packing in ToDicoConf. Bits 4 to 7 hold the code plus the reverse
             // flag, and only bits 4 to 6 pick the model. A code of 7 matches no case and leaves
             // the current selection as it is.
-            UInt16 parity = (UInt16)((curveControl & 0xF0)>>4);
-            UInt16 control = (UInt16)(parity & 0x07);
+            UInt16 packedCode = (UInt16)((curveControl & 0xF0)>>4);
+            UInt16 control = (UInt16)(packedCode & 0x07);
             // Setting the reverse box and the selection fires their handlers, which load the
             // preset curve for the model. The stored curve is applied further down, after these,
             // so it replaces the preset instead of being overwritten by it.
@@ -541,12 +541,12 @@ namespace App_ezConfigS160.Composants
             }
         }
 
-        private void cb_HandleRef_SelectedIndexChanged_1(object sender, EventArgs e)
+        private void cb_HandleRef_SelectedIndexChanged(object sender, EventArgs e)
         {
             MajHandlePicture();
             MajHandleChart();
         }
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void cb_Reverse_CheckedChanged(object sender, EventArgs e)
         {
             MajHandlePicture();
             MajHandleChart();

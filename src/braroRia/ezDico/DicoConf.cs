@@ -80,15 +80,15 @@ namespace braroRia.ezDico
             textWriter.WriteStartDocument(false);
             textWriter.WriteStartElement("DicoConf");
             textWriter.WriteStartElement("Entries");
-            foreach (EntryConf ed in _entries)
+            foreach (EntryConf ec in _entries)
             {
                 textWriter.WriteStartElement("EntryConf");
-                textWriter.WriteAttributeString("idxPeriph", ed.eDesc._idxPeriph.ToString());
+                textWriter.WriteAttributeString("idxPeriph", ec.eDesc._idxPeriph.ToString());
                 // Only the key and the string value are saved; type and length must come from a
                 // matching descriptor dictionary when reloading.
-                textWriter.WriteAttributeString("value", ed.getValueString());
-                textWriter.WriteAttributeString("ssIdx", ed.eDesc._ssIdx.ToString());
-                textWriter.WriteAttributeString("idx", ed.eDesc._idx.ToString());
+                textWriter.WriteAttributeString("value", ec.getValueString());
+                textWriter.WriteAttributeString("ssIdx", ec.eDesc._ssIdx.ToString());
+                textWriter.WriteAttributeString("idx", ec.eDesc._idx.ToString());
                 textWriter.WriteEndElement();
             }
             textWriter.WriteEndElement();
