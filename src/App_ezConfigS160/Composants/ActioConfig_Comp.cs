@@ -267,7 +267,7 @@ namespace App_ezConfigS160.Composants
             else temp = type;
 
             econf = _dc.getEntryConf(ezDicoPeriph.e_RoueSTM, 5, 22);
-            econf.setValueString(((UInt16)(temp << 4)).ToString());
+            econf.setValueString((temp << 4).ToString());
             econf = _dc.getEntryConf(ezDicoPeriph.e_RoueSTM, 4, 12);
             // Written as 1 whatever the dictionary held.
             econf.setValueString(1.ToString());

@@ -85,9 +85,7 @@ namespace App_ezConfigS160.Composants {
 		}
 
 		public bool isCompatible( braroRia.ezDico.DicoConf actualDico) {
-			bool res = true;
-    		
-			return res;
+			return true;
 		}
 
 		public string ToText() {

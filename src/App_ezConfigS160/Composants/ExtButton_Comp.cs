@@ -164,10 +164,10 @@ namespace App_ezConfigS160.Composants {
 			
 			e = _dc.getEntryConf(braroRia.ezComm.ezDicoPeriph.e_RoueSTM, 5, 12);
 			// Text is stored as typed; isValid is what checks that it is a number within range.
-			e.setValueString(tb_SocLoBatt.Text.ToString());
+			e.setValueString(tb_SocLoBatt.Text);
 
 			e = _dc.getEntryConf(braroRia.ezComm.ezDicoPeriph.e_RoueSTM, 5, 14);
-			e.setValueString(tb_SocMiBatt.Text.ToString());
+			e.setValueString(tb_SocMiBatt.Text);
 
 			ForbidRefreshEvent = false;
 
@@ -224,8 +224,8 @@ namespace App_ezConfigS160.Composants {
 		}
 
 		private void tb_Soc_KeyPress(object sender, KeyPressEventArgs e) {
-			// Character 8 passes so it keeps its editing effect. Any other non-digit is discarded.
-			if(e.KeyChar == (char)8)
+			// Backspace passes so it keeps its editing effect. Any other non-digit is discarded.
+			if(e.KeyChar == '\b')
 				return;
 			
 			if(char.IsDigit(e.KeyChar) == false){

@@ -338,7 +338,7 @@ namespace braroRia.ezComm
             System.Threading.Thread.Sleep(300);
             
             byte[] paramSave = new byte[1];
-            paramSave[0] = (byte)1;
+            paramSave[0] = 1;
             request = ezRequestBuilder.BuildSetRequest(dp, 255, 1, 1, paramSave, useSession);
             ezRequestBuilder.manageSetRequest(sp, request);
             System.Threading.Thread.Sleep(500);

@@ -95,9 +95,7 @@ namespace braroRia.ezDico
         /// </summary>
         public bool isValid(EntryConf conf)
         {
-            bool ret = true;
-
-            return ret;
+            return true;
         }
     }
 }
